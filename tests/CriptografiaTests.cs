@@ -6,8 +6,8 @@ namespace Dalrazo.Seguridad.Tests
 {
     public class CriptografiaTests
     {
-        const string llave = "0123456789abcdef0123456789abcdef";
-        const string iv = "fedcba9876543210";
+        internal const string llave = "0123456789abcdef0123456789abcdef";
+        internal const string iv = "fedcba9876543210";
 
         [Fact]
         public void AesConVectorAleatorio()

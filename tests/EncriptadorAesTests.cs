@@ -5,8 +5,8 @@ namespace Dalrazo.Seguridad.Tests
 {
     public class EncriptadorAesTests
     {
-        const string llave = "0123456789abcdef0123456789abcdef";
-        const string iv = "fedcba9876543210";
+        const string llave = CriptografiaTests.llave;
+        const string iv = CriptografiaTests.iv;
 
         [Fact]
         public void EncriptaYDesencripta()
