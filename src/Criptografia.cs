@@ -243,7 +243,7 @@ namespace Dalrazo.Seguridad
             var encriptado = Combina(
                 bytesTexto,
                 llave,
-                (p_byteHash, p_byteTexto) => (byte)(p_byteHash ^ p_byteTexto)
+                (p_byteTexto, p_byteHash) => (byte)(p_byteTexto ^ p_byteHash)
             );
             var resultado = Convert.ToBase64String(encriptado);
             return resultado;
