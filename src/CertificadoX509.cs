@@ -9,8 +9,7 @@ namespace Dalrazo.Seguridad
         {
             try
             {
-                X509Certificate2 certificado = new X509Certificate2(p_contenido, p_password);
-                return certificado;
+                return new X509Certificate2(p_contenido, p_password);
             }
             catch (Exception ex)
             {
@@ -22,8 +21,7 @@ namespace Dalrazo.Seguridad
         {
             try
             {
-                X509Certificate2 certificado = new X509Certificate2(p_rutaArchivo, p_password);
-                return certificado;
+                return new X509Certificate2(p_rutaArchivo, p_password);
             }
             catch (Exception ex)
             {

@@ -245,8 +245,7 @@ namespace Dalrazo.Seguridad
                 llave,
                 (p_byteTexto, p_byteHash) => (byte)(p_byteTexto ^ p_byteHash)
             );
-            var resultado = Convert.ToBase64String(encriptado);
-            return resultado;
+            return Convert.ToBase64String(encriptado);
         }
 
         public static string Desencripta(string p_llave, string p_encriptado, Algoritmo p_algoritmo = Algoritmo.SHA256)
@@ -260,8 +259,7 @@ namespace Dalrazo.Seguridad
                 llave,
                 (p_byteCombinado, p_byteHash) => (byte)(p_byteCombinado ^ p_byteHash)
             );
-            var resultado = Encoding.UTF8.GetString(texto);
-            return resultado;
+            return Encoding.UTF8.GetString(texto);
         }
 
         delegate byte Selector(byte p_byte, byte p_byteLlave);
@@ -273,8 +271,7 @@ namespace Dalrazo.Seguridad
             {
                 var valor = p_bytes[i];
                 var llave = p_bytesLlave[i % p_bytesLlave.Length];
-                var uno = p_selector(valor, llave);
-                resultado[i] = uno;
+                resultado[i] = p_selector(valor, llave);
             }
             return resultado;
         }
